@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace QuabeNix.CommandLine
 {
@@ -41,7 +42,7 @@ namespace QuabeNix.CommandLine
 	internal class CommandNotFoundException : Exception
 	{
 		public CommandNotFoundException(string name, IEnumerable<string> suggestions)
-			: base("Command not found: {0}. Did you mean: {1}".FormatWith(name, string.Join(", ", suggestions)))
+			: base("Command not found: " + name + string.Concat(suggestions.Select(item => "; did you mean " + item + "?")))
 		{
 		}
 	}

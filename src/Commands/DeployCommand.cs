@@ -83,7 +83,7 @@ namespace QuabeNix.QuaneVik.Commands
 			}
 
 			var targetFile = TempPath.Current.GetRootTempFile();
-			File.WriteAllLines(targetFile, Targets.ToArray());
+			File.WriteAllLines(targetFile, Targets);
 			parameters["TargetFile"].Add(targetFile);
 
 			return parameters.ToString();

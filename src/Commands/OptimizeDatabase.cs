@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using QuabeNix.CommandLine;
 using QuabeNix.Data;
@@ -67,7 +66,7 @@ namespace QuabeNix.QuaneVik.Commands
 			if (Environment.GetEnvironmentVariable("OptimizeDatabase_RestartConsole").AsBool())
 			{
 				// Restart console
-				Process.Start(Path.Combine(AppInfo.Executing.AssemblyDirectory, "QuaneVikConsole.exe"));
+				Process.Start(AppDetails.Default.ConsoleExecutable);
 			}
 		}
 	}
